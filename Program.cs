@@ -64,7 +64,7 @@ public static class Program
         var clock = Stopwatch.StartNew();
         for (int frame = 0; ; frame++)
         {
-            Thread.Sleep((int)Math.Max(0, frame * 1000 / 60 - clock.ElapsedMilliseconds));
+            Thread.Sleep((int)Math.Max(0, frame * 1000L / 60 - clock.ElapsedMilliseconds));
             while (!Console.IsInputRedirected && Console.KeyAvailable)
             {
                 if (Console.ReadKey(true).Key == ConsoleKey.Spacebar)
