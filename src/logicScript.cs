@@ -62,7 +62,7 @@ public class logicScript : MonoBehaviour
         // In the title state, "True" in the play field starts a round.
         if (restartGameLoop)
         {
-            if ((string) playMode == "True")
+            if (playMode == "True")
             {
                 loadGame();
             }
@@ -72,7 +72,7 @@ public class logicScript : MonoBehaviour
         // one frame later.
         if (isGameOver)
         {
-            if ((string)playMode == "True")
+            if (playMode == "True")
             {
                 restartGame();
             }
